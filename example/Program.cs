@@ -136,7 +136,7 @@ public class Room
             player.SendMessage(onFloor ? "OnCollisionEnter2D" : "OnCollisionExit2D", new Collision2D { transform = floor.transform });
         }
         player.transform.position = p;
-        foreach (GameObject t in Engine.objects.ToArray())
+        foreach (GameObject t in Engine.objects)
         {
             Collider2D trigger = t.GetComponent<Collider2D>();
             Vector3 d = t.transform.position - p;

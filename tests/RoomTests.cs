@@ -28,9 +28,10 @@ public class RoomTests
         Room room = new Room();
         room.Run("jump");
         Assert.Contains("0.48 grounded False", room.Run("walk 1 3"));
-        Assert.Equal(1.5f, room.player.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Rigidbody2D body = room.player.GetComponent<Rigidbody2D>();
+        Assert.Equal(1.5f, body.velocity.x, 3);
         room.Run("walk 1 20");
-        Assert.Equal(5f, room.player.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Assert.Equal(5f, body.velocity.x, 3);
         Assert.Contains(",0.00 grounded True", room.Run("wait 1"));
         Input.held.Add("Jump");
         Assert.Contains("grounded False", room.Run("wait 1.2"));
