@@ -115,9 +115,10 @@ public class PlayerController : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D col)
     {
-        // Any new contact overwrites grounded, so touching a non-floor collider while standing
-        // clears it.
-        grounded = col.transform.tag == "floor";
+        if (col.transform.tag == "floor")
+        {
+            grounded = true;
+        }
     }
     private void OnCollisionExit2D(Collision2D col)
     {

@@ -87,11 +87,12 @@ public class RoomTests
     }
 
     [Fact]
-    public void ContactOtherThanTheFloorClearsGrounded()
+    public void ContactOtherThanTheFloorLeavesTheStandingPlayerAbleToJump()
     {
         Room room = new Room();
         room.player.SendMessage("OnCollisionEnter2D", new Collision2D { transform = room.lvl.lamp.transform });
-        Assert.False(room.pc.grounded);
+        room.Run("jump");
+        Assert.Contains("0.48 grounded False", room.Run("walk 0 3"));
     }
 
     [Fact]
